@@ -80,6 +80,7 @@ public class GolemController : MonoBehaviour
 
         //access main camera
         cam = Camera.main;
+        cb = Camera.main.GetComponent<CameraBehaviour>();
 
         //initialise properties
         maxSpeed = 4.0f;

@@ -133,7 +133,7 @@ public class PlayerController : MonoBehaviour
                 }
                 else if (!onGround && onLadder && hasJumped)
                 {
-                    velocity = new Vector2(velocity.x, velocity.y);
+                    velocity = new Vector2(velocity.x, 0);
                 }
 
                 //*Move player
@@ -191,7 +191,7 @@ public class PlayerController : MonoBehaviour
                         else if (gc.Sit)
                         {
                             gc.Sit = false;
-                            gc.SitCommand();
+                            StartCoroutine(gc.SitCommand());
                             telePress = true;
                             anim.SetTrigger("castSpell");
                             new WaitForSeconds(GetAnimDuration("GolemTeleAnim") / 2);
