@@ -13,13 +13,13 @@ using static System.FormattableString;
 public class SceneHost
 {
     public readonly Transform camera;
-    public readonly AudioSource speaker;
-    public readonly Image fade;
     public readonly PlayerController player;
     public readonly PlayerStats stats;
-    public readonly ObjectInteractor interactor;
     public readonly GolemController golem;
     public readonly Transform top;
+    private readonly AudioSource speaker;
+    private readonly Image fade;
+    private readonly ObjectInteractor interactor;
 
     // The level's other objects, which report contacts: made once, named and tagged alike.
     private readonly Dictionary<string, GameObject> others = new Dictionary<string, GameObject>();

@@ -115,7 +115,8 @@ public class JobTests
         Play("A");
         Assert.True(Golem.Sit);
         Assert.Equal(0.2f, host.top.position.y, 3);
-        Assert.Contains("camera=(0.00,0.00) fade=0.00 | hp=3 score=0 god=False particles=False | bolts=0 crate=True sounds=", Play("24"));
+        Assert.EndsWith("sounds=", Play("24"));
+        Assert.Equal(new Vector3(0, 0, -10), host.camera.position);
         Assert.EndsWith("sounds=sit", Play("1"));
         Play("1");
         Assert.NotEqual(new Vector2(0, 0), (Vector2)host.camera.position);

@@ -11,17 +11,17 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Moved by its velocity each step; no gravity and no collisions are solved here.
+    /// Moved by its velocity each step, with a mass of 1; no gravity and no collisions are solved
+    /// here.
     /// </summary>
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        public float mass = 1;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            velocity = velocity + force * ((mode == ForceMode2D.Impulse ? 1 : Engine.step) / mass);
+            velocity = velocity + force * (mode == ForceMode2D.Impulse ? 1 : Engine.step);
         }
     }
 

@@ -83,16 +83,11 @@ namespace UnityEngine
             return Engine.scene.Find(go => go.name == name);
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
-        }
-
         /// <summary>
         /// Calls the method of that name, public or private, on every MonoBehaviour of the object,
         /// with the value when the method takes one.
         /// </summary>
-        public void SendMessage(string methodName, object value)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (Component component in components.ToArray())
             {
