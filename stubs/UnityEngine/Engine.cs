@@ -81,7 +81,7 @@ namespace UnityEngine
             scene.Remove(go);
             behaviours.RemoveAll(behaviour => behaviour.gameObject == go);
             routines.RemoveAll(routine => routine.owner.gameObject == go);
-            foreach (Transform child in go.transform.Children)
+            foreach (Transform child in go.transform.children)
             {
                 Remove(child.gameObject);
             }

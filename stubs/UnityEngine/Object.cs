@@ -118,7 +118,7 @@ namespace UnityEngine
     {
         private Vector3 worldPosition;
         private Transform parentTransform;
-        private readonly List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 position
         {
@@ -154,8 +154,6 @@ namespace UnityEngine
         {
             position = position + translation;
         }
-
-        internal IEnumerable<Transform> Children => children;
     }
 
     public class MonoBehaviour : Component
