@@ -102,7 +102,8 @@ public class SceneHost
         Input.heldKeys.Clear();
         Input.heldButtons.Clear();
         Input.axes.Clear();
-        Input.joystickNames = new string[0];
+        // As in Unity, a pad that was connected keeps its slot, with an empty name, once unplugged.
+        Input.joystickNames = Input.joystickNames.Select(name => "").ToArray();
         List<(GameObject target, string message, object value)> contacts = new List<(GameObject, string, object)>();
         foreach (string token in tokens)
         {

@@ -166,7 +166,7 @@ public class GolemController : MonoBehaviour
 
                 // The joystick list is read once in Start. If any controller was connected then,
                 // only stick input moves the golem and the keyboard axis is ignored for speed.
-                if (joystickNames.Length != 0)
+                if (System.Array.Exists(joystickNames, name => name != ""))
                 {
                     jsInput = new Vector2(ltsHori, 0);
                     float targetVelocityX = jsInput.x * speed;

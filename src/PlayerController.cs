@@ -100,7 +100,7 @@ public class PlayerController : MonoBehaviour
                 }
 
                 //*Smooth movement up to max
-                if (joystickNames.Length > 0)
+                if (System.Array.Exists(joystickNames, name => name != ""))
                 {
                     jsInput = new Vector2(ltsHori, ltsVert);
                     float targetVel = jsInput.x * speed;

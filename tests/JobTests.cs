@@ -53,7 +53,9 @@ public class JobTests
         Assert.InRange(Player.transform.position.x - x, 0, 0.01f);
         Play("10 pad LeftJoystickHorizontal=1");
         Assert.True(Player.transform.position.x > x + 0.4f);
-        Play("10 Horizontal=-1");
+        x = Player.transform.position.x;
+        Play("20 Horizontal=-1");
+        Assert.True(Player.transform.position.x < x);
         Assert.True(Player.GetComponent<SpriteRenderer>().flipX);
         Assert.Equal(-1, Player.anim.GetFloat("speed"));
     }
