@@ -67,6 +67,8 @@ public class PlayerStats : MonoBehaviour
             playerStartX = DataStore.Instance.GetFloat("CheckpointX", playerStartX);
             playerStartY = DataStore.Instance.GetFloat("CheckpointY", playerStartY);
             if (!GodMode) { 
+                currHP--;
+                DataStore.Instance.SetInt("Health", currHP);
                 StartCoroutine(DamageAnim());
             }
             // The timer is reset even in GodMode, so the 1 s window still applies there.

@@ -204,7 +204,7 @@ public class JobTests
         Play("60", "10 Horizontal=1", "20");
         Vector3 position = Player.transform.position;
         Assert.EndsWith("sounds=hurt", Play("Player.DeductHP"));
-        Assert.Contains("fade=0.00", Play("30"));
+        Assert.Contains("fade=0.00 | hp=3", Play("30"));
         Assert.Equal(position.x, Player.transform.position.x, 1);
         Play("G");
         Assert.False(host.stats.GodMode);
@@ -217,6 +217,8 @@ public class JobTests
         Assert.EndsWith("sounds=", Play("Player.DeductHP"));
         Play("60", "10 Horizontal=1", "20");
         Assert.EndsWith("sounds=hurt", Play("Player.DeductHP"));
+        Assert.Equal(2, host.stats.currHP);
+        Assert.Equal(2, DataStore.Instance.GetInt("Health", 0));
         Assert.Contains("fade=1.00", Play("24"));
         Assert.NotEqual(0, Player.transform.position.x);
         Assert.EndsWith("sounds=", Play("Player.DeductHP"));
