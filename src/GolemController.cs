@@ -38,6 +38,9 @@ public class GolemController : MonoBehaviour
     private bool isWalking;
     private bool isPunching;
     private bool isPushing;
+    // Presses caught once a frame in Update, for the next FixedUpdate to handle once: a frame may
+    // hold no physics step or several.
+    private bool aDown, yButtonDown, dismountDown;
 
     Camera cam;
 
@@ -93,6 +96,13 @@ public class GolemController : MonoBehaviour
 
     }
 
+    private void Update()
+    {
+        aDown |= Input.GetKeyDown(KeyCode.A);
+        yButtonDown |= Input.GetButtonDown("YButton");
+        dismountDown |= Input.GetKeyDown(KeyCode.X) || Input.GetKeyDown(KeyCode.Space) || Input.GetButtonDown("AButton");
+    }
+
     private void FixedUpdate()
     {
         //get horizontal input
@@ -111,7 +121,7 @@ public class GolemController : MonoBehaviour
             // Keyboard is checked before the Y button, so pressing both in one step toggles Sit
             // only once. Sit is flipped before SitCommand starts because that coroutine branches
             // on the new value.
-            if ((Input.GetKeyDown(KeyCode.A)) && pc.mounted == false)
+            if ((aDown) && pc.mounted == false)
             {
                 if (Sit == false)
                 {
@@ -126,7 +136,7 @@ public class GolemController : MonoBehaviour
                 }
             }
             //same for the controller Y button
-            else if ((Input.GetButtonDown("YButton")) && pc.mounted == false)
+            else if ((yButtonDown) && pc.mounted == false)
             {
                 if (Sit == false)
                 {
@@ -144,7 +154,7 @@ public class GolemController : MonoBehaviour
             //golem/player dismount
             if (golemUse)
             {
-                if ((Input.GetKeyDown(KeyCode.X)) || (Input.GetKeyDown(KeyCode.Space)) || Input.GetButtonDown("AButton"))
+                if (dismountDown)
                 {
                     DismountGolem();
                 }
@@ -215,6 +225,7 @@ public class GolemController : MonoBehaviour
         anim.SetBool("isWalking", isWalking);
         // Set every step in all modes, so Followplayer's isWalking also drives the animation.
         anim.SetBool("isSitting", Sit);
+        aDown = yButtonDown = dismountDown = false;
 
     }
 

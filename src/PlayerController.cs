@@ -16,6 +16,9 @@ public class PlayerController : MonoBehaviour
     public bool IsConnected;
     public bool onGround, hasJumped, playerUse, pFacingRight, isRiding, onLadder, telePress, sitPress, mounted;
     private bool shot;
+    // Presses caught once a frame in Update, for the next FixedUpdate to handle once: a frame may
+    // hold no physics step or several.
+    private bool xDown, bButtonDown, cDown, zDown, xButtonDown, aDown, yButtonUp;
 
     public GameObject MagicBolt, Golem;
     private CameraBehaviour cb;
@@ -64,6 +67,17 @@ public class PlayerController : MonoBehaviour
         // GetAnimDuration returns 0 when no clip has this name, which makes the bolt spawn with no
         // wait.
         fireDelay = GetAnimDuration("WitchSpellAnim");
+    }
+
+    void Update()
+    {
+        xDown |= Input.GetKeyDown(KeyCode.X);
+        bButtonDown |= Input.GetButtonDown("BButton");
+        cDown |= Input.GetKeyDown(KeyCode.C);
+        zDown |= Input.GetKeyDown(KeyCode.Z);
+        xButtonDown |= Input.GetButtonDown("XButton");
+        aDown |= Input.GetKeyDown(KeyCode.A);
+        yButtonUp |= Input.GetButtonUp("YButton");
     }
 
     void FixedUpdate()
@@ -142,8 +156,8 @@ public class PlayerController : MonoBehaviour
                 //*Check distance between the Player and Golem
                 if (transform.position.x >= golemX - dist && transform.position.x <= golemX + dist && transform.position.y >= golemY - dist && transform.position.y <= golemY)
                 {
-                    if (playerUse && Input.GetKeyDown(KeyCode.X) ||
-                    playerUse && Input.GetButtonDown("BButton"))
+                    if (playerUse && xDown ||
+                    playerUse && bButtonDown)
                     {
                         rb2d.velocity = Vector2.zero;
                         MountGolem();
@@ -153,7 +167,7 @@ public class PlayerController : MonoBehaviour
                 //*Quick Spell :C
                 if (!shot)
                 {
-                    if (Input.GetKeyDown(KeyCode.C))
+                    if (cDown)
                     {
                         shot = true;
                         StartCoroutine(SpawnMagicBolt());
@@ -170,7 +184,7 @@ public class PlayerController : MonoBehaviour
                 //*Use golem ability
                 if (!telePress && !sitPress)
                 {
-                    if (Input.GetKeyDown(KeyCode.Z))
+                    if (zDown)
                     {
                         telePress = true;
                         anim.SetTrigger("castSpell");
@@ -178,7 +192,7 @@ public class PlayerController : MonoBehaviour
                         anim.SetTrigger("reset");
                         gc.TeleportToPlayer(transform.position);
                     }
-                    else if (Input.GetButtonDown("XButton"))
+                    else if (xButtonDown)
                     {
                         if (!gc.Sit)
                         {
@@ -203,7 +217,7 @@ public class PlayerController : MonoBehaviour
                 }
             }
             //*This piece of code includes both while riding and not (waiting/following)
-            if (Input.GetKeyDown(KeyCode.A) && !telePress && !sitPress && !mounted)
+            if (aDown && !telePress && !sitPress && !mounted)
             {
                 sitPress = true;
                 if (!gc.Sit)
@@ -217,7 +231,7 @@ public class PlayerController : MonoBehaviour
                     StartCoroutine(gc.SitCommand());
                 }
             }
-            else if (Input.GetButtonUp("YButton"))
+            else if (yButtonUp)
             {
                 sitPress = true;
                 if (!gc.Sit)
@@ -265,6 +279,7 @@ public class PlayerController : MonoBehaviour
         anim.SetBool("hasJumped", hasJumped);
         anim.SetBool("facingRight", pFacingRight);
         anim.SetBool("playerUse", playerUse);
+        xDown = bButtonDown = cDown = zDown = xButtonDown = aDown = yButtonUp = false;
 
     }
 

@@ -26,10 +26,10 @@ public class JobTests
         return status;
     }
 
-    // Walks to the golem, climbs on and waits out the climb: 91 steps.
+    // Walks to the golem, climbs on and waits out the climb: 92 steps.
     private void Ride()
     {
-        Play("30", "15 Horizontal=1", "20", "X", "25");
+        Play("30", "15 Horizontal=1", "20", "2 X", "25");
         Assert.True(Player.isRiding);
     }
 
@@ -80,7 +80,7 @@ public class JobTests
     [Fact]
     public void Bolt()
     {
-        Assert.EndsWith("sounds=bolt", Play("C"));
+        Assert.EndsWith("sounds=bolt", Play("2 C"));
         Assert.Contains("bolts=0", Play("24"));
         Assert.Contains("bolts=1", Play("1"));
     }
@@ -88,7 +88,7 @@ public class JobTests
     [Fact]
     public void MountAndRide()
     {
-        Play("X");
+        Play("2 X");
         Assert.False(Player.mounted);
         Ride();
         Assert.Equal(Golem.transform.Find("ClimbPoint").position.y, Player.transform.position.y);
@@ -102,7 +102,7 @@ public class JobTests
     public void Dismount()
     {
         Ride();
-        Play("X");
+        Play("2 X");
         Assert.False(Player.isRiding);
         Assert.False(Golem.golemUse);
         float x = Golem.transform.position.x;
@@ -114,7 +114,7 @@ public class JobTests
     [Fact]
     public void SitAndStand()
     {
-        Play("A");
+        Play("2 A");
         Assert.True(Golem.Sit);
         Assert.Equal(0.2f, host.top.position.y, 3);
         Assert.EndsWith("sounds=", Play("24"));
@@ -122,7 +122,7 @@ public class JobTests
         Assert.EndsWith("sounds=sit", Play("1"));
         Play("1");
         Assert.NotEqual(new Vector2(0, 0), (Vector2)host.camera.position);
-        Play("20", "A");
+        Play("20", "2 A");
         Assert.False(Golem.Sit);
         Assert.Equal(1, host.top.position.y, 3);
         Assert.Equal(new Vector3(0, 0, -10), host.camera.position);
@@ -131,13 +131,13 @@ public class JobTests
     [Fact]
     public void Teleport()
     {
-        Assert.EndsWith("sounds=teleport", Play("Z"));
+        Assert.EndsWith("sounds=teleport", Play("2 Z"));
         Assert.Equal(new Vector3(0, 0.25f), Golem.transform.position);
-        Play("30", "A", "30", "Z");
+        Play("30", "2 A", "30", "2 Z");
         Assert.False(Golem.Sit);
         Assert.Equal(new Vector3(0, 0.5f), Golem.transform.position);
         Assert.Equal(1.5f, host.top.position.y, 3);
-        Play("30", "A", "30", "XButton");
+        Play("30", "2 A", "30", "2 XButton");
         Assert.False(Golem.Sit);
         Assert.Equal(1.25f, host.top.position.y, 3);
     }
