@@ -51,6 +51,10 @@ public class ObjectInteractor : MonoBehaviour {
 		//get vertical input
 		vertical = Input.GetAxisRaw("Vertical");
 
+		//reference player velocities, as set this step
+		playerVelX = rb2d.velocity.x;
+		playerVelY = rb2d.velocity.y;
+
 		//stops object falling when climbing
 		if (gravity == false)
 		{
@@ -82,9 +86,9 @@ public class ObjectInteractor : MonoBehaviour {
 		}
 
 		//restrict player speed whilst falling
-		if (playerVelY >= playcntrl.maxYSpeed)
+		if (playerVelY <= -playcntrl.maxYSpeed)
 		{
-			rb2d.velocity = new Vector2(playerVelX, playcntrl.maxYSpeed);
+			rb2d.velocity = new Vector2(playerVelX, -playcntrl.maxYSpeed);
 		}
 	}
 

@@ -70,6 +70,7 @@ public class JobTests
         Assert.True(Player.transform.position.y < peak);
         Play("60");
         Assert.Equal(-15, Player.velocity.y);
+        Assert.Equal(-15, Player.GetComponent<Rigidbody2D>().velocity.y);
         Play("Player.OnCollisionStay2D=Wall");
         Assert.False(Player.onGround);
         Play("Player.OnCollisionStay2D=Ground");
