@@ -49,7 +49,7 @@ public class SceneHost
         playerObject.AddComponent<Rigidbody2D>();
         playerObject.AddComponent<SpriteRenderer>();
         playerObject.AddComponent<ParticleSystem>();
-        AddAnimator(playerObject, ("WitchSpellAnim", 1f), ("ClimbOntoGolem", 0.6f));
+        AddAnimator(playerObject, ("WitchSpellAnim", 1f), ("ClimbOntoGolem", 0.6f), ("GolemTeleAnim", 0.5f));
         player = playerObject.AddComponent<PlayerController>();
         player.speed = 5;
         player.maxYSpeed = 15;

@@ -188,9 +188,7 @@ public class PlayerController : MonoBehaviour
                     {
                         telePress = true;
                         anim.SetTrigger("castSpell");
-                        new WaitForSeconds(GetAnimDuration("GolemTeleAnim") / 2);
-                        anim.SetTrigger("reset");
-                        gc.TeleportToPlayer(transform.position);
+                        StartCoroutine(DelayTeleport());
                     }
                     else if (xButtonDown)
                     {
@@ -198,9 +196,7 @@ public class PlayerController : MonoBehaviour
                         {
                             telePress = true;
                             anim.SetTrigger("castSpell");
-                            new WaitForSeconds(GetAnimDuration("GolemTeleAnim") / 2);
-                            anim.SetTrigger("reset");
-                            gc.TeleportToPlayer(transform.position);
+                            StartCoroutine(DelayTeleport());
                         }
                         else if (gc.Sit)
                         {
@@ -208,9 +204,7 @@ public class PlayerController : MonoBehaviour
                             StartCoroutine(gc.SitCommand());
                             telePress = true;
                             anim.SetTrigger("castSpell");
-                            new WaitForSeconds(GetAnimDuration("GolemTeleAnim") / 2);
-                            anim.SetTrigger("reset");
-                            gc.TeleportToPlayer(transform.position);
+                            StartCoroutine(DelayTeleport());
                             gc.Sit = false;
                         }
                     }
@@ -294,6 +288,16 @@ public class PlayerController : MonoBehaviour
         Instantiate(MagicBolt, gameObject.transform.position, Quaternion.identity);
         anim.SetTrigger("reset");
         shot = false;
+    }
+
+    /// <summary>
+    /// The golem teleports halfway through the cast, for example 0.25 s into a 0.5 s teleport clip.
+    /// </summary>
+    IEnumerator DelayTeleport()
+    {
+        yield return new WaitForSeconds(GetAnimDuration("GolemTeleAnim") / 2);
+        anim.SetTrigger("reset");
+        gc.TeleportToPlayer(transform.position);
     }
 
     private void MountGolem()

@@ -132,13 +132,15 @@ public class JobTests
     [Fact]
     public void Teleport()
     {
-        Assert.EndsWith("sounds=teleport", Play("2 Z"));
+        Play("2 Z");
+        Assert.True(Golem.transform.position.x > 3);
+        Assert.EndsWith("sounds=teleport", Play("13"));
         Assert.Equal(new Vector3(0, 0.25f), Golem.transform.position);
-        Play("30", "2 A", "30", "2 Z");
+        Play("30", "2 A", "30", "2 Z", "13");
         Assert.False(Golem.Sit);
         Assert.Equal(new Vector3(0, 0.5f), Golem.transform.position);
         Assert.Equal(1.5f, host.top.position.y, 3);
-        Play("30", "2 A", "30", "2 XButton");
+        Play("30", "2 A", "30", "2 XButton", "13");
         Assert.False(Golem.Sit);
         Assert.Equal(1.25f, host.top.position.y, 3);
     }
