@@ -456,9 +456,10 @@ public class GolemController : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.gameObject.tag == "Pit")
+        if (collision.gameObject.tag == "Pit" && Sit == false)
         {
-            // Sit is set before SitCommand so it takes the lowering branch.
+            // Sit is set before SitCommand so it takes the lowering branch; a golem already
+            // sitting is not lowered again.
             Sit = true;
             StartCoroutine(SitCommand());
         }

@@ -164,6 +164,8 @@ public class JobTests
         Play("Golem.OnTriggerEnter2D=Pit");
         Assert.True(Golem.Sit);
         Assert.Equal(0.2f, host.top.position.y, 3);
+        Play("30", "Golem.OnTriggerEnter2D=Pit");
+        Assert.Equal(0.2f, host.top.position.y, 3);
     }
 
     [Fact]
