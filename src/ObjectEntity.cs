@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays its "trigger" animation, waits for it, plays "finish", then destroys itself.
+/// Plays its "trigger" animation, waits for it, plays "finish", waits for it, then destroys itself.
 /// </summary>
 public class ObjectEntity : MonoBehaviour
 {
@@ -43,6 +43,11 @@ public class ObjectEntity : MonoBehaviour
 
         //go into finish animation
         anim.SetTrigger("finish");
+
+        //wait for the finish animation to end, read as the first one was
+        yield return new WaitForSeconds(0.3f);
+        currAnim = anim.GetCurrentAnimatorClipInfo(0)[0].clip;
+        yield return new WaitForSeconds(currAnim.length);
 
         //destroy object
         DestroyObj();

@@ -249,7 +249,8 @@ public class JobTests
     [Fact]
     public void BreakableObject()
     {
-        Assert.Contains("crate=True", Play("Crate.TriggerAnim", "24"));
+        Assert.Contains("crate=True", Play("Crate.TriggerAnim", "24", "16"));
+        Assert.Contains("crate=True", Play("24"));
         Assert.Contains("crate=False", Play("16"));
     }
 }
