@@ -358,6 +358,7 @@ public class PlayerController : MonoBehaviour
 
     public void StopRiding()
     {
+        mounted = false;
         isRiding = false;
         playerUse = true;
         gc.golemUse = false;

@@ -233,6 +233,8 @@ public class JobTests
         Play("Player.DeductHP", "25");
         Assert.False(Player.isRiding);
         Assert.True(Player.playerUse);
+        Play("2 A");
+        Assert.True(Golem.Sit);
     }
 
     [Fact]
