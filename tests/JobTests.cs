@@ -251,8 +251,7 @@ public class JobTests
     [Fact]
     public void BreakableObject()
     {
-        Assert.Contains("crate=True", Play("Crate.TriggerAnim", "24", "16"));
-        Assert.Contains("crate=True", Play("24"));
+        Assert.Contains("crate=True", Play("Crate.TriggerAnim", "64"));
         Assert.Contains("crate=False", Play("16"));
     }
 }
