@@ -296,8 +296,7 @@ public class GolemController : MonoBehaviour
         if ((distance > 2.5f || distance < -2.5f) && Sit == false)
         {
             //if not sitting, move towards player position
-            float speed_a = this.speed * Time.deltaTime;
-            transform.position = Vector3.MoveTowards(transform.position, followplayer, speed_a);
+            transform.position = Vector3.MoveTowards(transform.position, followplayer, speed * Time.deltaTime);
             isWalking = true;
         }
         else
