@@ -40,10 +40,6 @@ public class ObjectInteractor : MonoBehaviour {
 		//initialise state booleans
 		isClimbing = false;
 		isStagnant = false;
-
-		//reference player velocities
-		playerVelX = rb2d.velocity.x;
-		playerVelY = rb2d.velocity.y;
 	}
 
 	private void FixedUpdate()
